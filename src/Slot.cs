@@ -1,0 +1,20 @@
+/*
+ * Holds one weapon slot's config entries. A slot counts as used while its weapon is anything but
+ * None, and Entries lists all six entries so they can be hidden together.
+ */
+using System.Collections.Generic;
+using BepInEx.Configuration;
+
+namespace ViewmodelTweaks
+{
+    internal sealed class Slot
+    {
+        internal ConfigEntry<Weapon> Weapon;
+        internal ConfigEntry<float> Fov, X, Y, Z;
+        internal ConfigEntry<bool> NoArms;
+
+        internal bool Used => Weapon.Value != ViewmodelTweaks.Weapon.None;
+
+        internal IEnumerable<ConfigEntryBase> Entries => new ConfigEntryBase[] { Weapon, Fov, X, Y, Z, NoArms };
+    }
+}
