@@ -13,8 +13,14 @@ namespace ViewmodelTweaks
         internal ConfigEntry<float> Fov, X, Y, Z;
         internal ConfigEntry<bool> NoArms;
 
+        /// <summary>
+        /// A slot still at the enum's default weapon counts as unused.
+        /// </summary>
         internal bool Used => Weapon.Value != ViewmodelTweaks.Weapon.None;
 
+        /// <summary>
+        /// Builds a fresh array on each access.
+        /// </summary>
         internal IEnumerable<ConfigEntryBase> Entries => new ConfigEntryBase[] { Weapon, Fov, X, Y, Z, NoArms };
     }
 }
