@@ -44,10 +44,11 @@ for (string line; (line = Console.ReadLine()) != null && line.Trim() != "quit";)
         Console.WriteLine(mod.Description);
         var place = 0;
         foreach (Transform child in page)
+        {
             if (child.gameObject.activeSelf)
-                Console.WriteLine($"{place++} {child.gameObject.GetComponent<OptionBehaviour>()}");
-            else
-                place++;
+                Console.WriteLine($"{place} {child.gameObject.GetComponent<OptionBehaviour>()}");
+            place++;
+        }
     }
 }
 
