@@ -12,7 +12,6 @@ using System.Reflection;
 using BepInEx.Configuration;
 using HarmonyLib;
 using ModMenu.Behaviours.OptionList.ValueControllers;
-using ModMenu.Behaviours.OptionList.Dummies;
 using ModMenu.Api;
 using UnityEngine;
 
