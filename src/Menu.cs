@@ -34,8 +34,8 @@ namespace ViewmodelTweaks
             var first = Rows[0].Value;
             // The first slot's header stands in for the whole page: if it has no parent or its
             // parent is inactive, nothing is changed.
-            var gone = first.Count > 0 ? first[0] : null;
-            if (gone == null || gone.transform.parent == null || !gone.transform.parent.gameObject.activeInHierarchy)
+            var header = first.Count > 0 ? first[0] : null;
+            if (header == null || header.transform.parent == null || !header.transform.parent.gameObject.activeInHierarchy)
                 return;
 
             foreach (var row in Rows)
