@@ -56,8 +56,7 @@ namespace ViewmodelTweaks
         {
             if (__result)
                 return;
-            var i = info.GetValue(__instance);
-            if ((string)guid.GetValue(i) == "brarafen.straftat.viewmodeltweaks")
+            if ((string)guid.GetValue(info.GetValue(__instance)) == "brarafen.straftat.viewmodeltweaks")
                 __result = true;
         }
 
